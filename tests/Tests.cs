@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using gpsiviewer.synevel.com;
+using Xunit;
+
+// The tests of one class run one after another, so only one message box is open at a time.
+public class Tests
+{
+    static ListView Rows(int count, int cells, string date)
+    {
+        ListView listView = new ListView();
+        for (int x = 0; x < count; x++)
+        {
+            ListViewItem item = listView.Items.Add(x % 3 == 0 ? "A very long application name that is the widest column of all" : "App " + x);
+            foreach (string cell in new[] { "Default Domain Policy", "Assigned", @"\\srv\b.msi", "", "{1234}", date, date }.Take(cells - 1))
+                item.SubItems.Add(cell);
+        }
+        return listView;
+    }
+
+    // Runs the call and closes each message box it opens; returns the boxes' captions.
+    static List<string> Dismissed(Action call)
+    {
+        List<string> captions = new List<string>();
+        using (Timer timer = new Timer { Interval = 100 })
+        {
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    captions.Add(form.Text);
+                    form.Close();
+                }
+            };
+            timer.Start();
+            call();
+        }
+        return captions;
+    }
+
+    static PreviewPageInfo[] Print(PrintDocument document)
+    {
+        PreviewPrintController controller = new PreviewPrintController();
+        document.PrintController = controller;
+        document.Print();
+        return controller.GetPreviewPageInfo();
+    }
+
+    [Fact]
+    public void SaveAsCsvWritesHeaderAndRows()
+    {
+        string file = Path.GetTempFileName();
+        Assert.Equal(new[] { "Save to CSV" }, Dismissed(() => new TextOutput().SaveAsCSV(Rows(2, 8, "3/1/2025"), file)));
+        Assert.Equal(new[] {
+            "Application Name,Found in GPO,Deployment State,MSI Path, Transform(s), MSI Product Code, Date Created, Date Last Modified",
+            @"A very long application name that is the widest column of all,Default Domain Policy,Assigned,\\srv\b.msi,,{1234},3/1/2025,3/1/2025",
+            @"App 1,Default Domain Policy,Assigned,\\srv\b.msi,,{1234},3/1/2025,3/1/2025" }, File.ReadAllLines(file));
+    }
+
+    [Fact]
+    public void SaveAsCsvShowsErrorsWithoutThrowing()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Assert.Equal(new[] { "Error" }, Dismissed(() => new TextOutput().SaveAsCSV(Rows(2, 7, "3/1/2025"), file)));
+        Assert.False(File.Exists(file));
+        Assert.Equal(new[] { "Error" }, Dismissed(() => new TextOutput().SaveAsCSV(Rows(2, 8, "3/1/2025"), Path.Combine(file, "out.csv"))));
+    }
+
+    [Fact]
+    public void ConstructorShowsShortRowWithoutThrowing()
+    {
+        Assert.Equal(new[] { "Error" }, Dismissed(() => new TextPrintDocument(Rows(2, 7, "3/1/2025"), "corp")));
+    }
+
+    [Fact]
+    public void PrintFitsFewRowsOnOnePage()
+    {
+        Assert.Single(Print(new TextPrintDocument(Rows(3, 8, "3/1/2025"), "corp")));
+    }
+
+    [Fact]
+    public void PrintCarriesManyRowsOverAndRestartsEachJob()
+    {
+        TextPrintDocument document = new TextPrintDocument(Rows(200, 8, "3/1/2025"), "corp");
+        int pages = Print(document).Length;
+        Assert.True(pages > 1);
+        Assert.Equal(pages, Print(document).Length);
+    }
+}
