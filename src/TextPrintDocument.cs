@@ -64,9 +64,9 @@ namespace gpsiviewer.synevel.com
 			base.OnBeginPrint (e);
 
 			printFont = new Font("Verdana", 8);
-			// Printing starts again at the first row each time a print job begins. The page number
-			// is never reset, so a second job goes on counting from where the first stopped.
+			// Printing starts again at the first row and page each time a print job begins.
 			arrayCount = 0;
+			pageNumber = 0;
 		}
 
 		protected override void OnEndPrint(PrintEventArgs e)
@@ -143,33 +143,32 @@ namespace gpsiviewer.synevel.com
 				if (g.MeasureString("Application Name", printFont).Width > column1Size)
 					column1Size = g.MeasureString("Application Name", printFont).Width;
 
-				// The gap is added once in total, not once per column, so columns after the second
-				// have no gap between them.
+				// Each column starts one gap after the column before it.
 				g.DrawString("Found in GPO", printFont, Brushes.Black, leftMargin + column1Size + gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("Found in GPO", printFont).Width > column2Size)
 					column2Size = g.MeasureString("Found in GPO", printFont).Width;
 
-				g.DrawString("Deployment State", printFont, Brushes.Black, leftMargin + column1Size + column2Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("Deployment State", printFont, Brushes.Black, leftMargin + column1Size + column2Size + 2 * gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("Deployment State", printFont).Width > column3Size)
 					column3Size = g.MeasureString("Deployment State", printFont).Width;
 
-				g.DrawString("MSI Path", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("MSI Path", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + 3 * gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("MSI Path", printFont).Width > column4Size)
 					column4Size = g.MeasureString("MSI Path", printFont).Width;
 
-				g.DrawString("Transform(s)", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("Transform(s)", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + 4 * gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("Transform(s)", printFont).Width > column5Size)
 					column5Size = g.MeasureString("Transform(s)", printFont).Width;
 
-				g.DrawString("MSI Product Code", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("MSI Product Code", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + 5 * gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("MSI Product Code", printFont).Width > column6Size)
 					column6Size = g.MeasureString("MSI Product Code", printFont).Width;
 
-				g.DrawString("Date Created", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size  + column5Size + column6Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("Date Created", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size  + column5Size + column6Size + 6 * gapSize, topMargin + lineHeight * 2);
 				if (g.MeasureString("Date Created", printFont).Width > column7Size)
 					column7Size = g.MeasureString("Date Created", printFont).Width;
 
-				g.DrawString("Date Last Modified", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + gapSize, topMargin + lineHeight * 2);
+				g.DrawString("Date Last Modified", printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + 7 * gapSize, topMargin + lineHeight * 2);
 
 	
 				string dashes = "-";
@@ -178,12 +177,12 @@ namespace gpsiviewer.synevel.com
 				// The line is therefore usually much wider than the column it sits under.
 				g.DrawString(dashes.PadRight((int)column1Size, dashChar), printFont, Brushes.Black, leftMargin, topMargin + lineHeight * 3);
 				g.DrawString(dashes.PadRight((int)column2Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column3Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column4Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column5Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size  + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column6Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column7Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + gapSize, topMargin + lineHeight * 3);
-				g.DrawString(dashes.PadRight((int)column8Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column3Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + 2 * gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column4Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + 3 * gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column5Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size  + 4 * gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column6Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + 5 * gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column7Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + 6 * gapSize, topMargin + lineHeight * 3);
+				g.DrawString(dashes.PadRight((int)column8Size, dashChar), printFont, Brushes.Black, leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + 7 * gapSize, topMargin + lineHeight * 3);
                 
                            
 
@@ -200,18 +199,17 @@ namespace gpsiviewer.synevel.com
 					currentHeight += count * lineHeight;
 
 					string[] Splitter = ItemArray[arrayCount].ToString().Split('?');
-					// All eight columns are measured against the width of the first column and a
-					// height of 60. The line counts are therefore approximate.
+					// Each cell is measured against its own column's width and a height of 60.
 					SizeF sizeOfText = new SizeF(column1Size, 60);
 					//Determine size of Text based on font size
 					g.MeasureString(Splitter[0], printFont, sizeOfText, sf7, out charactersinString, out linesColumn1);
-					g.MeasureString(Splitter[1], printFont, sizeOfText, sf7, out charactersinString, out linesColumn2);
-					g.MeasureString(Splitter[2], printFont, sizeOfText, sf7, out charactersinString, out linesColumn3);
-					g.MeasureString(Splitter[3], printFont, sizeOfText, sf7, out charactersinString, out linesColumn4);
-					g.MeasureString(Splitter[4], printFont, sizeOfText, sf7, out charactersinString, out linesColumn5);
-					g.MeasureString(Splitter[5], printFont, sizeOfText, sf7, out charactersinString, out linesColumn6);
-					g.MeasureString(Splitter[6], printFont, sizeOfText, sf7, out charactersinString, out linesColumn7);
-					g.MeasureString(Splitter[7], printFont, sizeOfText, sf7, out charactersinString, out linesColumn8);
+					g.MeasureString(Splitter[1], printFont, new SizeF(column2Size, 60), sf7, out charactersinString, out linesColumn2);
+					g.MeasureString(Splitter[2], printFont, new SizeF(column3Size, 60), sf7, out charactersinString, out linesColumn3);
+					g.MeasureString(Splitter[3], printFont, new SizeF(column4Size, 60), sf7, out charactersinString, out linesColumn4);
+					g.MeasureString(Splitter[4], printFont, new SizeF(column5Size, 60), sf7, out charactersinString, out linesColumn5);
+					g.MeasureString(Splitter[5], printFont, new SizeF(column6Size, 60), sf7, out charactersinString, out linesColumn6);
+					g.MeasureString(Splitter[6], printFont, new SizeF(column7Size, 60), sf7, out charactersinString, out linesColumn7);
+					g.MeasureString(Splitter[7], printFont, new SizeF(column8Size, 60), sf7, out charactersinString, out linesColumn8);
 
 					count = Math.Max(linesColumn1, linesColumn2);
 					count = Math.Max(count, linesColumn3);  
@@ -241,12 +239,12 @@ namespace gpsiviewer.synevel.com
 					// starts one line plus 5 units below currentHeight.
 					RectangleF RectColumn1 = new RectangleF(leftMargin, currentHeight +(lineHeight+5), column1Size, count * lineHeight);
 					RectangleF RectColumn2 = new RectangleF(leftMargin + column1Size + gapSize, currentHeight +(lineHeight+5), column2Size, count * lineHeight);
-					RectangleF RectColumn3 = new RectangleF(leftMargin + column1Size + column2Size + gapSize, currentHeight +(lineHeight+5), column3Size, count * lineHeight);
-					RectangleF RectColumn4 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + gapSize, currentHeight +(lineHeight+5), column4Size, count * lineHeight);
-					RectangleF RectColumn5 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + gapSize, currentHeight +(lineHeight+5), column5Size, count * lineHeight);
-					RectangleF RectColumn6 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + gapSize, currentHeight +(lineHeight+5), column6Size, count * lineHeight);
-					RectangleF RectColumn7 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + gapSize, currentHeight +(lineHeight+5), column7Size, count * lineHeight);
-					RectangleF RectColumn8 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + gapSize, currentHeight +(lineHeight+5), column8Size, count * lineHeight);
+					RectangleF RectColumn3 = new RectangleF(leftMargin + column1Size + column2Size + 2 * gapSize, currentHeight +(lineHeight+5), column3Size, count * lineHeight);
+					RectangleF RectColumn4 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + 3 * gapSize, currentHeight +(lineHeight+5), column4Size, count * lineHeight);
+					RectangleF RectColumn5 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + 4 * gapSize, currentHeight +(lineHeight+5), column5Size, count * lineHeight);
+					RectangleF RectColumn6 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + 5 * gapSize, currentHeight +(lineHeight+5), column6Size, count * lineHeight);
+					RectangleF RectColumn7 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + 6 * gapSize, currentHeight +(lineHeight+5), column7Size, count * lineHeight);
+					RectangleF RectColumn8 = new RectangleF(leftMargin + column1Size + column2Size + column3Size + column4Size + column5Size + column6Size + column7Size + 7 * gapSize, currentHeight +(lineHeight+5), column8Size, count * lineHeight);
 
                     g.DrawString(Splitter[0], printFont, Brushes.Black, RectColumn1, sf7);
 					g.DrawString(Splitter[1], printFont, Brushes.Black, RectColumn2, sf7);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -15,8 +16,8 @@ public class Tests
         ListView listView = new ListView();
         for (int x = 0; x < count; x++)
         {
-            ListViewItem item = listView.Items.Add(x % 3 == 0 ? "A very long application name that is the widest column of all" : "App " + x);
-            foreach (string cell in new[] { "Default Domain Policy", "Assigned", @"\\srv\b.msi", "", "{1234}", date, date }.Take(cells - 1))
+            ListViewItem item = listView.Items.Add(x % 3 == 0 ? "A very long application name that is the widest column of all and wider than the rest of the row" : "App " + x);
+            foreach (string cell in new[] { "GPO 1", "Assigned", @"\\s\b.msi", "", "{1234}", date, date }.Take(cells - 1))
                 item.SubItems.Add(cell);
         }
         return listView;
@@ -57,8 +58,8 @@ public class Tests
         Assert.Equal(new[] { "Save to CSV" }, Dismissed(() => new TextOutput().SaveAsCSV(Rows(2, 8, "3/1/2025"), file)));
         Assert.Equal(new[] {
             "Application Name,Found in GPO,Deployment State,MSI Path, Transform(s), MSI Product Code, Date Created, Date Last Modified",
-            @"A very long application name that is the widest column of all,Default Domain Policy,Assigned,\\srv\b.msi,,{1234},3/1/2025,3/1/2025",
-            @"App 1,Default Domain Policy,Assigned,\\srv\b.msi,,{1234},3/1/2025,3/1/2025" }, File.ReadAllLines(file));
+            @"A very long application name that is the widest column of all and wider than the rest of the row,GPO 1,Assigned,\\s\b.msi,,{1234},3/1/2025,3/1/2025",
+            @"App 1,GPO 1,Assigned,\\s\b.msi,,{1234},3/1/2025,3/1/2025" }, File.ReadAllLines(file));
     }
 
     [Fact]
@@ -82,12 +83,24 @@ public class Tests
         Assert.Single(Print(new TextPrintDocument(Rows(3, 8, "3/1/2025"), "corp")));
     }
 
+    // The strip at the top left of a page, where "Page: N" is drawn.
+    static IEnumerable<int> PageNumberStrip(PreviewPageInfo page)
+    {
+        Bitmap image = (Bitmap)page.Image;
+        for (int y = 0; y < 120; y++)
+            for (int x = 0; x < 200; x++)
+                yield return image.GetPixel(x, y).ToArgb();
+    }
+
     [Fact]
     public void PrintCarriesManyRowsOverAndRestartsEachJob()
     {
-        TextPrintDocument document = new TextPrintDocument(Rows(200, 8, "3/1/2025"), "corp");
-        int pages = Print(document).Length;
-        Assert.True(pages > 1);
-        Assert.Equal(pages, Print(document).Length);
+        TextPrintDocument document = new TextPrintDocument(Rows(200, 8, "3/1/2025 10:00:00 AM"), "corp");
+        PreviewPageInfo[] first = Print(document);
+        PreviewPageInfo[] second = Print(document);
+        Assert.Equal(first.Length, second.Length);
+        Assert.True(PageNumberStrip(first[0]).SequenceEqual(PageNumberStrip(second[0])));
+        // These dates wrap in their own column, which is narrower than the first.
+        Assert.True(first.Length > Print(new TextPrintDocument(Rows(200, 8, "3/1/2025"), "corp")).Length);
     }
 }
