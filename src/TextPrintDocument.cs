@@ -64,7 +64,8 @@ namespace gpsiviewer.synevel.com
 			base.OnBeginPrint (e);
 
 			printFont = new Font("Verdana", 8);
-			// Printing starts again at the first row and page each time a print job begins.
+			// Printing starts again at the first row each time a print job begins. The page number
+			// starts again at one too.
 			arrayCount = 0;
 			pageNumber = 0;
 		}
@@ -94,7 +95,8 @@ namespace gpsiviewer.synevel.com
 				pageNumber++;
 
 				// Every row is measured on every page, not just the rows on this page. Because the
-				// sizes are fields, each column keeps the widest value seen in any earlier pass.
+				// sizes start again from zero, every page gets the same column widths.
+				column1Size = column2Size = column3Size = column4Size = column5Size = column6Size = column7Size = column8Size = 0.00f;
 				for (int x = 0; x < arraySize; x++ )
 				{
 					string[] Splitter = ItemArray[x].ToString().Split('?');
@@ -220,11 +222,12 @@ namespace gpsiviewer.synevel.com
 					count = Math.Max(count, linesColumn8); 
 
 			
-					// A row that would start below the usable height is held back for the next
+					// A row that would end below the usable height is held back for the next
 					// page. arrayCount is not advanced, so that same row is printed first next
 					// time.
-					if(currentHeight > topMargin + linesInPage*lineHeight)
+					if(currentHeight + (count + 1) * lineHeight + 5 > topMargin + linesInPage*lineHeight)
 					{
+						sf7.Dispose();
 						e.HasMorePages=true;
 						return;
 					}
@@ -255,6 +258,7 @@ namespace gpsiviewer.synevel.com
 					g.DrawString(Splitter[6], printFont, Brushes.Black, RectColumn7, sf7);
 					g.DrawString(Splitter[7], printFont, Brushes.Black, RectColumn8, sf7);
 				}
+				sf7.Dispose();
 
 	
 				// The loop only ends once every row has been printed, so this check always sets

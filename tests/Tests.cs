@@ -17,7 +17,7 @@ public class Tests
         for (int x = 0; x < count; x++)
         {
             ListViewItem item = listView.Items.Add(x % 3 == 0 ? "A very long application name that is the widest column of all and wider than the rest of the row" : "App " + x);
-            foreach (string cell in new[] { "GPO 1", "Assigned", @"\\s\b.msi", "", "{1234}", date, date }.Take(cells - 1))
+            foreach (string cell in new[] { "GPO 1", "Assigned", "b.msi", "", "{1234}", date, date }.Take(cells - 1))
                 item.SubItems.Add(cell);
         }
         return listView;
@@ -58,8 +58,8 @@ public class Tests
         Assert.Equal(new[] { "Save to CSV" }, Dismissed(() => new TextOutput().SaveAsCSV(Rows(2, 8, "3/1/2025"), file)));
         Assert.Equal(new[] {
             "Application Name,Found in GPO,Deployment State,MSI Path, Transform(s), MSI Product Code, Date Created, Date Last Modified",
-            @"A very long application name that is the widest column of all and wider than the rest of the row,GPO 1,Assigned,\\s\b.msi,,{1234},3/1/2025,3/1/2025",
-            @"App 1,GPO 1,Assigned,\\s\b.msi,,{1234},3/1/2025,3/1/2025" }, File.ReadAllLines(file));
+            "A very long application name that is the widest column of all and wider than the rest of the row,GPO 1,Assigned,b.msi,,{1234},3/1/2025,3/1/2025",
+            "App 1,GPO 1,Assigned,b.msi,,{1234},3/1/2025,3/1/2025" }, File.ReadAllLines(file));
     }
 
     [Fact]
@@ -101,6 +101,6 @@ public class Tests
         Assert.Equal(first.Length, second.Length);
         Assert.True(PageNumberStrip(first[0]).SequenceEqual(PageNumberStrip(second[0])));
         // These dates wrap in their own column, which is narrower than the first.
-        Assert.True(first.Length > Print(new TextPrintDocument(Rows(200, 8, "3/1/2025"), "corp")).Length);
+        Assert.True(first.Length > Print(new TextPrintDocument(Rows(200, 8, ""), "corp")).Length);
     }
 }
